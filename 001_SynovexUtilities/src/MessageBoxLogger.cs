@@ -60,13 +60,13 @@ namespace Synovex.Utilities
         {
             switch (level)
             {
-                case VerbosityLevel.Error:
+                case VerbosityLevel.ErrorMessage:
                     this.messageBox.DisplayErrorMessage(message);
                     break;
-                case VerbosityLevel.Warning:
+                case VerbosityLevel.WarningMessage:
                     this.messageBox.DisplayWarningMessage(message);
                     break;
-                case VerbosityLevel.Informational:
+                case VerbosityLevel.SimpleNotification:
                     this.messageBox.DisplayMessage(message);
                     break;
                 // Any level that is not listed, including values cast from integers, is shown as
