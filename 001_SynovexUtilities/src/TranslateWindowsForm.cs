@@ -152,15 +152,14 @@ namespace Synovex.Utilities
 				// This call is compiled only when DEBUG is defined.
 				ValidateKnownAccessibleRole(controlRole);
 
-				// Only text boxes directly under parentControl are filled. Nested containers go to
-				// TranslateControl, so text boxes inside them are left alone.
+				// Text boxes are filled, also those inside nested containers.
 				if (formItems.Contains(controlRole) && translator.TryGetText(moduleName, childControl.Name, out translation))
 				{
 					childControl.Text = translation;
 				}
 				if (childControl.HasChildren)
 				{
-					TranslateControl(childControl, translator, moduleName);
+					FillForm(childControl, translator, moduleName);
 				}
 			}
 		}

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Xunit;
 
 namespace Synovex.Utilities.Tests
@@ -21,27 +20,9 @@ namespace Synovex.Utilities.Tests
 
         private static SimpleArgumentParser CreateParser() => CreateParser(out _, out _, out _, out _);
 
-        /// <summary>
-        /// Runs the help of a parser through a ConsoleLogger and returns (standard output, standard error).
-        /// </summary>
-        internal static (string Out, string Error) DisplayHelp(SimpleArgumentParser parser, ITranslationTextLoader translator = null)
-        {
-            TextWriter oldOut = Console.Out, oldError = Console.Error;
-            var output = new StringWriter();
-            var error = new StringWriter();
-            Console.SetOut(output);
-            Console.SetError(error);
-            try
-            {
-                parser.DisplayHelp(typeof(ArgumentParserTests).Assembly, new ConsoleLogger(VerbosityLevel.SimpleNotification), translator);
-            }
-            finally
-            {
-                Console.SetOut(oldOut);
-                Console.SetError(oldError);
-            }
-            return (output.ToString(), error.ToString());
-        }
+        private static (string Out, string Error) DisplayHelp(SimpleArgumentParser parser, ITranslationTextLoader translator = null) =>
+            ConsoleCapture.Run(() => parser.DisplayHelp(
+                typeof(ArgumentParserTests).Assembly, new ConsoleLogger(VerbosityLevel.SimpleNotification), translator));
 
         [Fact]
         public void ParsesLetterAndLongOptionsWithValuesInBothStyles()
@@ -147,7 +128,7 @@ namespace Synovex.Utilities.Tests
 
             var (output, error) = DisplayHelp(parser);
 
-            Assert.Equal(Program + " version 1.0.0.0" + Environment.NewLine, output);
+            Assert.Equal(Program + " version 1.2.3.0" + Environment.NewLine, output);
             Assert.Equal(string.Empty, error);
         }
 

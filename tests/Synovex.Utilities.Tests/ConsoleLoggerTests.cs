@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Xunit;
 
 namespace Synovex.Utilities.Tests
@@ -9,12 +8,7 @@ namespace Synovex.Utilities.Tests
         [Fact]
         public void WritesFromItsLevelUpAndErrorsToStandardError()
         {
-            TextWriter oldOut = Console.Out, oldError = Console.Error;
-            var output = new StringWriter();
-            var error = new StringWriter();
-            Console.SetOut(output);
-            Console.SetError(error);
-            try
+            var (output, error) = ConsoleCapture.Run(() =>
             {
                 using (ISimpleLogger logger = new ConsoleLogger(VerbosityLevel.WarningMessage))
                 {
@@ -22,14 +16,10 @@ namespace Synovex.Utilities.Tests
                     logger.WriteMessage(VerbosityLevel.WarningMessage, "warning");
                     logger.WriteEvent(VerbosityLevel.ErrorMessage, "error");
                 }
-            }
-            finally
-            {
-                Console.SetOut(oldOut);
-                Console.SetError(oldError);
-            }
-            Assert.Equal("warning" + Environment.NewLine, output.ToString());
-            Assert.Equal("error" + Environment.NewLine, error.ToString());
+            });
+
+            Assert.Equal("warning" + Environment.NewLine, output);
+            Assert.Equal("error" + Environment.NewLine, error);
         }
     }
 }
