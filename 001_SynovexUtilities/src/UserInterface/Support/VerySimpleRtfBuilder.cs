@@ -75,10 +75,7 @@ namespace Synovex.Utilities.UserInterface.Support
 		/// <returns>This builder.</returns>
 		public VerySimpleRtfBuilder AppendLine(string value)
 		{
-			foreach (char character in value)
-			{
-				AppendEscaped(character);
-			}
+			AppendEscaped(value);
 			return AppendLine();
 		}
 
@@ -100,10 +97,7 @@ namespace Synovex.Utilities.UserInterface.Support
 				text.Append(@"\ul");
 			}
 			text.Append(' ');
-			foreach (char character in value)
-			{
-				AppendEscaped(character);
-			}
+			AppendEscaped(value);
 			text.Append('}');
 			return AppendLine();
 		}
@@ -134,6 +128,14 @@ namespace Synovex.Utilities.UserInterface.Support
 		public override string ToString()
 		{
 			return DocumentStart + text + "}";
+		}
+
+		private void AppendEscaped(string value)
+		{
+			foreach (char character in value)
+			{
+				AppendEscaped(character);
+			}
 		}
 
 		private void AppendEscaped(char character)
