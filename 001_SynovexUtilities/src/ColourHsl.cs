@@ -129,7 +129,7 @@ namespace Synovex.Utilities
             if (chromaComplement <= Sextant0)
             {
                 int failSafeMonochrome = GetBytePrecision(this.lightnessValue);
-                return Color.FromArgb(failSafeMonochrome, failSafeMonochrome, failSafeMonochrome);
+                return Color.FromArgb(Alpha, failSafeMonochrome, failSafeMonochrome, failSafeMonochrome);
             }
 
             // Hue is below 98298 after conversion, so sextant is 0 to 5 and sextantOrigin is the
@@ -187,7 +187,7 @@ namespace Synovex.Utilities
                     throw new InvalidOperationException();
             }
 
-            return Color.FromArgb(GetBytePrecision(red), GetBytePrecision(green), GetBytePrecision(blue));
+            return Color.FromArgb(Alpha, GetBytePrecision(red), GetBytePrecision(green), GetBytePrecision(blue));
         }
 
         /// <summary>

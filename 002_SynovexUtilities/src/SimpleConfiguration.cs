@@ -56,7 +56,7 @@ namespace Synovex.Utilities
 		public void Load()
 		{
 			string directory = Path.GetDirectoryName(fileName);
-			if (!Directory.Exists(directory))
+			if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
 				Directory.CreateDirectory(directory);
 			try
 			{
@@ -113,8 +113,8 @@ namespace Synovex.Utilities
 				throw new InvalidOperationException(ReadOnlyErrorMessage);
 			if (!InsertValue(this, name, value))
 				return;
-			Changed?.Invoke(this, EventArgs.Empty);
 			IsChanged = true;
+			Changed?.Invoke(this, EventArgs.Empty);
 		}
 
 		public bool TryGet(string name, out bool value)

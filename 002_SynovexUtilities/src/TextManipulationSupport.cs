@@ -63,7 +63,7 @@ namespace Synovex.Utilities
 			var sb = new StringBuilder(source.Trim());
 			// Only text wrapped in the separator on both sides is unescaped; otherwise the
 			// original string is returned untrimmed.
-			if (sb[0] != separator || sb[sb.Length - 1] != separator)
+			if (sb.Length < 2 || sb[0] != separator || sb[sb.Length - 1] != separator)
 				return source;
 			sb.Remove(sb.Length - 1, 1).Remove(0, 1);
 			return ParsePrefixedString(sb, separator);

@@ -630,11 +630,11 @@ namespace Synovex.Utilities
                 patternDefinitions = patternDefinitions.Remove(0, match.Length);
                 // Anchoring makes each pattern match the whole value only. The pattern text is
                 // used as a regular expression as it stands.
-                translationPatternDefinitions.Add('^' + match.Groups["pattern"].Value + '$', match.Groups["value"].Value);
+                translationPatternDefinitions['^' + match.Groups["pattern"].Value + '$'] = match.Groups["value"].Value;
                 match = translationPatternMatching.Match(patternDefinitions);
             }
 
-            translationTextsWithPattern.Add(normalisedName, translationPatternDefinitions);
+            translationTextsWithPattern[normalisedName] = translationPatternDefinitions;
             return true;
         }
     }

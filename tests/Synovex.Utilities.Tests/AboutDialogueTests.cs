@@ -1,6 +1,10 @@
 using System;
+using System.CodeDom.Compiler;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using Microsoft.CSharp;
 using Synovex.Utilities.UserInterface;
 using Synovex.Utilities.UserInterface.Support;
 using Xunit;
@@ -100,6 +104,26 @@ namespace Synovex.Utilities.Tests
                     Assert.Equal(dialogue.NameLabel.PreferredWidth, dialogue.NameLabel.Width);
                     Assert.StartsWith("Libraries\n", dialogue.Find<RichTextBox>().Text);
                 });
+            }
+        }
+
+        [Fact]
+        public void ListsALibraryThatIsNotDeployedByItsName()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var program = new CompilerParameters(new[] { "System.dll", "System.Windows.Forms.dll", Path.Combine(folder, "NotDeployed.dll") }, Path.Combine(folder, "Program.dll"));
+            using (var compiler = new CSharpCodeProvider())
+            {
+                compiler.CompileAssemblyFromSource(new CompilerParameters { OutputAssembly = program.ReferencedAssemblies[2] }, "public class Gone { }");
+                compiler.CompileAssemblyFromSource(program, "public class Owner : System.Windows.Forms.Form { public object Use() { return new Gone(); } }");
+            }
+            File.Delete(program.ReferencedAssemblies[2]);
+
+            using (var owner = (Form)Assembly.LoadFrom(program.OutputAssembly).CreateInstance("Owner"))
+            using (var dialogue = new Dialogue(owner) { UsedLibrariesText = "Libraries" })
+            {
+                FormRunner.ShowAndCheck(dialogue, () => Assert.Contains("\nNotDeployed\n", dialogue.Find<RichTextBox>().Text));
             }
         }
 

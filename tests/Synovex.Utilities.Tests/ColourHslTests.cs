@@ -32,12 +32,14 @@ namespace Synovex.Utilities.Tests
             Assert.Equal(0.0, grey.Saturation);
             Assert.Equal(Color.FromArgb(128, 128, 128).ToArgb(), grey.ToColor().ToArgb());
             Assert.Equal(Color.Black.ToArgb(), new ColourHsl(Color.Black).ToColor().ToArgb());
+            Assert.Equal(100, new ColourHsl(Color.FromArgb(100, 0, 0, 0)).ToColor().A);
         }
 
         [Fact]
         public void LightnessMultiplierDarkensAndLightensWithinRange()
         {
             Assert.Equal(Color.FromArgb(128, 0, 0).ToArgb(), new ColourHsl(Color.Red, 0.5).ToColor().ToArgb());
+            Assert.Equal(Color.FromArgb(100, 128, 0, 0).ToArgb(), new ColourHsl(Color.FromArgb(100, 255, 0, 0), 0.5).ToColor().ToArgb());
             Assert.Equal(Color.White.ToArgb(), new ColourHsl(Color.FromArgb(128, 128, 128), 3).ToColor().ToArgb());
             Assert.Equal(Color.Black.ToArgb(), new ColourHsl(Color.Red, -1).ToColor().ToArgb());
             Assert.Equal(new ColourHsl(Color.Red), new ColourHsl(Color.FromArgb(255, 0, 0), 1));

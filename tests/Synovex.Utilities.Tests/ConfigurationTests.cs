@@ -73,6 +73,31 @@ namespace Synovex.Utilities.Tests
         }
 
         [Fact]
+        public void ABareFileNameIsKeptInTheCurrentFolder()
+        {
+            // OpenConfiguration passes a bare name where the local application data folder is empty,
+            // as .NET Framework gives it for a profile without one, and the company is empty.
+            Directory.CreateDirectory(folder);
+            string current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = folder;
+            try
+            {
+                Type type = typeof(OpenConfiguration).Assembly.GetType("Synovex.Utilities.SimpleConfiguration");
+                using (var configuration = (ISimpleConfiguration)Activator.CreateInstance(type, "Bare.cfg"))
+                {
+                    type.GetMethod("Load").Invoke(configuration, null);
+                    configuration.SetValue("Name", "value");
+                    configuration.Save();
+                }
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
+            Assert.Equal("Name=value", File.ReadAllText(Path.Combine(folder, "Bare.cfg")).Trim());
+        }
+
+        [Fact]
         public void OnlyTheLeadingSectionIsRead()
         {
             Directory.CreateDirectory(folder);

@@ -320,12 +320,22 @@ namespace Synovex.Utilities.UserInterface
 		{
 			int index = 0;
 			// The walk covers all transitive references. Names appended by AddNewAssembly are
-			// visited later in the same loop. Assembly.Load throws if a reference cannot be found.
+			// visited later in the same loop. A reference that cannot be loaded is listed by its
+			// name, and its own references are not walked.
 			List<AssemblyName> list = new List<AssemblyName>(assembly.GetReferencedAssemblies());
 
 			while (index < list.Count)
 			{
-				Assembly currentAssembly = Assembly.Load(list[index]);
+				Assembly currentAssembly;
+				try
+				{
+					currentAssembly = Assembly.Load(list[index]);
+				}
+				catch (IOException)
+				{
+					index++;
+					continue;
+				}
 				if (IsSystemAssembly(currentAssembly))
 				{
 					// A removed system name can be added again by a later assembly's references;
@@ -353,7 +363,11 @@ namespace Synovex.Utilities.UserInterface
 				return formIcon;
 			}
 
-			Bitmap assemblyIcon = Icon.ExtractAssociatedIcon(assembly.Location)?.ToBitmap();
+			Bitmap assemblyIcon;
+			using (Icon associatedIcon = Icon.ExtractAssociatedIcon(assembly.Location))
+			{
+				assemblyIcon = associatedIcon?.ToBitmap();
+			}
 
 			if (assemblyIcon == null)
 			{
@@ -366,8 +380,10 @@ namespace Synovex.Utilities.UserInterface
 
 			if ((formIcon.Width*formIcon.Height) >= (assemblyIcon.Width*assemblyIcon.Height))
 			{
+				assemblyIcon.Dispose();
 				return formIcon;
 			}
+			formIcon.Dispose();
 			return assemblyIcon;
 		}
 

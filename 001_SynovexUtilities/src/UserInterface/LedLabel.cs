@@ -20,7 +20,7 @@ namespace Synovex.Utilities.UserInterface
 		private const int DoubleValue = 2;
 
 		/// <summary>
-		/// The padding in effect just before GenerateLedParameters overwrote it.
+		/// The padding that GenerateLedParameters sets for the LED area.
 		/// </summary>
 		private Padding correctPadding;
 		private int lastHeight;
@@ -112,7 +112,7 @@ namespace Synovex.Utilities.UserInterface
 		protected override void OnPaddingChanged(EventArgs e)
 		{
 			// Every padding change is replaced by the LED area's left padding. The base event is
-			// raised only when the padding equals the last recorded value.
+			// raised only when the padding equals that LED padding.
 			if (Padding == correctPadding)
 			{
 				base.OnPaddingChanged(e);
@@ -151,10 +151,10 @@ namespace Synovex.Utilities.UserInterface
 			lastHeight = Height;
 			int ledWidth = DoubleValue*Height;
 			ledRectangles = new Rectangle(ledPadding, 0, ledWidth - (ledPadding*2), Height);
-			correctPadding = Padding;
+			correctPadding = new Padding(ledWidth, 0, 0, 0);
 			// The left padding reserves the LED area so the text starts after it. All other sides
 			// are forced to zero.
-			Padding = new Padding(ledWidth, 0, 0, 0);
+			Padding = correctPadding;
 		}
 	}
 }
