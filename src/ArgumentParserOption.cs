@@ -194,7 +194,7 @@ namespace Synovex.Utilities
 		}
 
 		/// <summary>
-		/// Displays the help for the alternate sexterce of an option.
+		/// Displays the help for the alternate form of an option.
 		/// </summary>
 		/// <param name="sb">The string builder that should receive the text.</param>
 		/// <param name="parser">The parser that own this option.</param>

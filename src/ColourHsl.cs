@@ -109,24 +109,24 @@ namespace Synovex.Utilities
         /// <exception cref="InvalidOperationException">A sextant case does not exist.</exception>
         public Color ToColor()
         {
-            int chromaComplement;
+            int channelMaximum;
             // The two branches follow the standard HSL-to-RGB split at half lightness, 8191 here
             // under integer division.
             if (this.lightnessValue <= PrecisionRange / Half)
             {
-                chromaComplement = (this.lightnessValue * (PrecisionRange + this.saturationValue)) / PrecisionRange;
+                channelMaximum = (this.lightnessValue * (PrecisionRange + this.saturationValue)) / PrecisionRange;
             }
             else
             {
                 // The bracketed product is divided before it is subtracted, so it stays within int
                 // range; 16383 * 16383 is about 268 million.
-                chromaComplement = this.lightnessValue + this.saturationValue -
+                channelMaximum = this.lightnessValue + this.saturationValue -
                     ((this.lightnessValue * this.saturationValue) / PrecisionRange);
             }
 
             // A zero maximum can only come from zero lightness, so this returns black and avoids
-            // dividing by chromaComplement below.
-            if (chromaComplement <= Sextant0)
+            // dividing by channelMaximum below.
+            if (channelMaximum <= Sextant0)
             {
                 int failSafeMonochrome = GetBytePrecision(this.lightnessValue);
                 return Color.FromArgb(Alpha, failSafeMonochrome, failSafeMonochrome, failSafeMonochrome);
@@ -138,47 +138,47 @@ namespace Synovex.Utilities
             var sextantOrigin = this.hueValue % PrecisionRange;
             // The channel minimum equals 2L minus the channel maximum; for grey (saturation 0)
             // both equal the lightness.
-            var chromaRestriction = this.lightnessValue + this.lightnessValue - chromaComplement;
-            var zeroToOne = ((chromaComplement - chromaRestriction) * PrecisionRange) / chromaComplement;
+            var channelMinimum = this.lightnessValue + this.lightnessValue - channelMaximum;
+            var zeroToOne = ((channelMaximum - channelMinimum) * PrecisionRange) / channelMaximum;
             // The operands are widened to long because the triple product can reach about 16383
             // cubed, which is beyond int range.
-            var product = (int)(((long)chromaComplement * zeroToOne * sextantOrigin) / ((long)PrecisionRange * PrecisionRange));
+            var product = (int)(((long)channelMaximum * zeroToOne * sextantOrigin) / ((long)PrecisionRange * PrecisionRange));
 
             // mid rises from the minimum and comp falls from the maximum as the hue moves through
             // a sextant, which gives the ramps used by the cases below.
-            var mid = chromaRestriction + product;
-            var comp = chromaComplement - product;
+            var mid = channelMinimum + product;
+            var comp = channelMaximum - product;
             int red, green, blue;
             switch (sextant)
             {
                 case Sextant0:
-                    red = chromaComplement;
+                    red = channelMaximum;
                     green = mid;
-                    blue = chromaRestriction;
+                    blue = channelMinimum;
                     break;
                 case Sextant1:
                     red = comp;
-                    green = chromaComplement;
-                    blue = chromaRestriction;
+                    green = channelMaximum;
+                    blue = channelMinimum;
                     break;
                 case Sextant2:
-                    red = chromaRestriction;
-                    green = chromaComplement;
+                    red = channelMinimum;
+                    green = channelMaximum;
                     blue = mid;
                     break;
                 case Sextant3:
-                    red = chromaRestriction;
+                    red = channelMinimum;
                     green = comp;
-                    blue = chromaComplement;
+                    blue = channelMaximum;
                     break;
                 case Sextant4:
                     red = mid;
-                    green = chromaRestriction;
-                    blue = chromaComplement;
+                    green = channelMinimum;
+                    blue = channelMaximum;
                     break;
                 case Sextant5:
-                    red = chromaComplement;
-                    green = chromaRestriction;
+                    red = channelMaximum;
+                    green = channelMinimum;
                     blue = comp;
                     break;
                 // Only a hue outside [0, 98298) reaches this branch; values from the constructors
@@ -277,10 +277,10 @@ namespace Synovex.Utilities
             var red = colour.R * ColourHsl.PrecisionRange / ArgbChannelMax;
             var green = colour.G * ColourHsl.PrecisionRange / ArgbChannelMax;
             var blue = colour.B * ColourHsl.PrecisionRange / ArgbChannelMax;
-            var chroma = Math.Max(red, Math.Max(green, blue));
+            var maxColour = Math.Max(red, Math.Max(green, blue));
             // Black takes an early return with all components zero, which avoids a division by
             // zero in the saturation step.
-            if (chroma == Sextant0)
+            if (maxColour == Sextant0)
             {
                 unclamped_hue = Sextant0;
                 unclamped_saturation = Sextant0;
@@ -291,8 +291,8 @@ namespace Synovex.Utilities
                 var minColour = Math.Min(red, Math.Min(green, blue));
 
                 // With red 255 and the others 0, lightness is 16383 / 2 = 8191.
-                unclamped_lightness = (minColour + chroma) / Half;
-                var difference = chroma - minColour;
+                unclamped_lightness = (minColour + maxColour) / Half;
+                var difference = maxColour - minColour;
                 // Greys have no chroma, so hue and saturation are set to zero and the hue deltas
                 // below are never divided by zero.
                 if (difference == Sextant0)
@@ -306,26 +306,26 @@ namespace Synovex.Utilities
                     {
                         // For the lower half the divisor is max + min = 2L, which stays positive
                         // because the maximum is not zero here.
-                        unclamped_saturation = (difference * PrecisionRange) / (minColour + chroma);
+                        unclamped_saturation = (difference * PrecisionRange) / (minColour + maxColour);
                     }
                     else
                     {
                         // For the upper half the divisor is 2 - (max + min); it stays positive
                         // because lightness is below PrecisionRange whenever the difference is not
                         // zero.
-                        unclamped_saturation = (difference * PrecisionRange) / ((PrecisionRange << 1) - (minColour + chroma));
+                        unclamped_saturation = (difference * PrecisionRange) / ((PrecisionRange << 1) - (minColour + maxColour));
                     }
 
-                    var redDelta = ((chroma - red) * PrecisionRange) / difference;
-                    var greenDelta = ((chroma - green) * PrecisionRange) / difference;
-                    var blueDelta = ((chroma - blue) * PrecisionRange) / difference;
-                    if (red == chroma)
+                    var redDelta = ((maxColour - red) * PrecisionRange) / difference;
+                    var greenDelta = ((maxColour - green) * PrecisionRange) / difference;
+                    var blueDelta = ((maxColour - blue) * PrecisionRange) / difference;
+                    if (red == maxColour)
                     {
                         // If red is the maximum and green the minimum, the hue lies in sextant 5
                         // (magenta to red); otherwise it lies in sextant 0, counting up to yellow.
                         unclamped_hue = (green == minColour) ? ((PrecisionRange * 4) + PrecisionRange + blueDelta) : (PrecisionRange - greenDelta);
                     }
-                    else if (green == chroma)
+                    else if (green == maxColour)
                     {
                         unclamped_hue = (blue == minColour) ? (PrecisionRange + redDelta) : ((PrecisionRange * 3) - blueDelta);
                     }

@@ -16,7 +16,7 @@ namespace Synovex.Utilities
 			this.displayLevel = displayLevel;
 		}
 		/// <summary>
-		/// Dsispose the current instance.
+		/// Dispose the current instance.
 		/// </summary>
 		public void Dispose()
 		{

@@ -450,8 +450,8 @@ namespace Synovex.Utilities
 		private int GetRequestedOptions()
 		{
 			int requested = 0;
-			foreach (var temp in availableOptions)
-				if (temp.IsRequested)
+			foreach (var option in availableOptions)
+				if (option.IsRequested)
 					requested++;
 			return requested;
 		}

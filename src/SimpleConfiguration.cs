@@ -89,14 +89,14 @@ namespace Synovex.Utilities
 			file.SetLength(0);
 			// The writer is not disposed, because disposing it would close the file stream that
 			// Save reuses.
-			var sr = new StreamWriter(file, Encoding.UTF8);
+			var writer = new StreamWriter(file, Encoding.UTF8);
 			foreach (var kvp in values)
 			{
-				sr.Write(kvp.Value.Key);
-				sr.Write('=');
-				sr.WriteLine(kvp.Value.Value);
+				writer.Write(kvp.Value.Key);
+				writer.Write('=');
+				writer.WriteLine(kvp.Value.Value);
 			}
-			sr.Flush();
+			writer.Flush();
 			IsChanged = false;
 		}
 		public void SetValue(string name, bool value)
@@ -180,10 +180,10 @@ namespace Synovex.Utilities
 		}
 		private static void Load(SimpleConfiguration me)
 		{
-			var file = new StreamReader(me.file, Encoding.UTF8);
-			while (!file.EndOfStream)
+			var reader = new StreamReader(me.file, Encoding.UTF8);
+			while (!reader.EndOfStream)
 			{
-				string currentLine = file.ReadLine();
+				string currentLine = reader.ReadLine();
 				if (string.IsNullOrWhiteSpace(currentLine))
 					continue;
 				char firstCharacter = currentLine[0];

@@ -107,7 +107,7 @@ namespace Synovex.Utilities
         {
             // Index 1 leaves slot 0 null, so the unsuffixed file next to the assembly heads the
             // chain and the culture-specific files become its fallbacks.
-            string[] languageCodes = GetCurrentCultureLanguagCodes(cultureInfo, 1);
+            string[] languageCodes = GetCurrentCultureLanguageCodes(cultureInfo, 1);
             TranslationTextLoader loader = LoadExternalTranslation(translationPath, sourceAssembly, languageCodes);
             if (loader is null)
             {
@@ -168,7 +168,7 @@ namespace Synovex.Utilities
         {
             // Index 0 puts the culture codes first and the unsuffixed "Translation.lang" resource
             // last.
-            string[] languageCodes = GetCurrentCultureLanguagCodes(cultureInfo, 0);
+            string[] languageCodes = GetCurrentCultureLanguageCodes(cultureInfo, 0);
             TranslationTextLoader loader = LoadInternalTranslation(sourceAssembly, languageCodes);
             if (loader is null)
             {
@@ -241,7 +241,7 @@ namespace Synovex.Utilities
             }
             // A relative file name, so the file lands in the process's current directory, not next
             // to the translations.
-            using (StreamWriter sr = new StreamWriter(filename))
+            using (StreamWriter writer = new StreamWriter(filename))
             {
                 string? lastCategory = null;
                 foreach (string entry in orderedEntries)
@@ -253,16 +253,16 @@ namespace Synovex.Utilities
                     if (lastCategory != nameParts[0])
                     {
                         if (lastCategory != null)
-                            sr.WriteLine();
+                            writer.WriteLine();
 
                         lastCategory = nameParts[0];
-                        sr.Write('[');
-                        sr.Write(lastCategory);
-                        sr.WriteLine(']');
+                        writer.Write('[');
+                        writer.Write(lastCategory);
+                        writer.WriteLine(']');
                     }
                     // Writes "name=" in the same form LoadTranslation reads, so a translator can
                     // fill in the value and use the file as a translation file.
-                    sr.WriteLine(nameParts[1] + "=");
+                    writer.WriteLine(nameParts[1] + "=");
                 }
             }
 
@@ -396,7 +396,7 @@ namespace Synovex.Utilities
         /// With startIndex 1 everything shifts right and slot 0 stays null. A null slot loads the
         /// file or resource that has no language suffix.
         /// </summary>
-        private static string[] GetCurrentCultureLanguagCodes(CultureInfo cultureInfo, int startIndex)
+        private static string[] GetCurrentCultureLanguageCodes(CultureInfo cultureInfo, int startIndex)
         {
             string cultureName = cultureInfo?.Name ?? CultureInfo.CurrentCulture.Name;
             string[] cultureNameParts = cultureName.Split('-');

@@ -151,7 +151,7 @@ namespace Synovex.Utilities.UserInterface
 		/// <summary>
 		/// Sorting ignores case, while AddNewAssembly matches case-sensitively.
 		/// </summary>
-		private static int AssemblyNameComprarer(AssemblyName x, AssemblyName y)
+		private static int AssemblyNameComparer(AssemblyName x, AssemblyName y)
 		{
 			return string.Compare(x.Name, y.Name, StringComparison.OrdinalIgnoreCase);
 		}
@@ -299,7 +299,7 @@ namespace Synovex.Utilities.UserInterface
 			List<AssemblyName> usedAssemblies = GetAllReferencedAssemblies();
 			usedAssemblies.AddRange(nativeLibraries);
 
-			usedAssemblies.Sort(AssemblyNameComprarer);
+			usedAssemblies.Sort(AssemblyNameComparer);
 
 			foreach (AssemblyName usedAssembly in usedAssemblies)
 			{

@@ -17,7 +17,7 @@ namespace Synovex.Utilities.UserInterface
 		/// The LED area is twice the label height wide. At height 23 it is 46 pixels, and with
 		/// padding 3 the LED is drawn at x=3 with width 40.
 		/// </summary>
-		private const int DoubleValue = 2;
+		private const int LedAreaWidthPerHeight = 2;
 
 		/// <summary>
 		/// The padding that GenerateLedParameters sets for the LED area.
@@ -27,7 +27,7 @@ namespace Synovex.Utilities.UserInterface
 		private Color ledColour;
 		private bool ledEnabled;
 		private int ledPadding;
-		private Rectangle ledRectangles;
+		private Rectangle ledRectangle;
 
 		/// <summary>
 		/// Initialize a new instance of the <see cref="LedLabel"/> class.
@@ -56,7 +56,7 @@ namespace Synovex.Utilities.UserInterface
 					return;
 				}
 				ledColour = value;
-				Invalidate(ledRectangles);
+				Invalidate(ledRectangle);
 			}
 		}
 
@@ -75,7 +75,7 @@ namespace Synovex.Utilities.UserInterface
 					return;
 				}
 				ledEnabled = value;
-				Invalidate(ledRectangles);
+				Invalidate(ledRectangle);
 			}
 		}
 
@@ -132,11 +132,11 @@ namespace Synovex.Utilities.UserInterface
 			// invalidated and the LED is recomputed before drawing.
 			if (lastHeight != Height)
 			{
-				Invalidate(ledRectangles);
+				Invalidate(ledRectangle);
 				GenerateLedParameters();
 			}
 
-			LedDrawing.DrawRectangleLed(e.Graphics, ledRectangles, LedColour, LedEnabled);
+			LedDrawing.DrawRectangleLed(e.Graphics, ledRectangle, LedColour, LedEnabled);
 			base.OnPaint(e);
 		}
 
@@ -149,8 +149,8 @@ namespace Synovex.Utilities.UserInterface
 			}
 
 			lastHeight = Height;
-			int ledWidth = DoubleValue*Height;
-			ledRectangles = new Rectangle(ledPadding, 0, ledWidth - (ledPadding*2), Height);
+			int ledWidth = LedAreaWidthPerHeight*Height;
+			ledRectangle = new Rectangle(ledPadding, 0, ledWidth - (ledPadding*2), Height);
 			correctPadding = new Padding(ledWidth, 0, 0, 0);
 			// The left padding reserves the LED area so the text starts after it. All other sides
 			// are forced to zero.
