@@ -86,8 +86,7 @@ namespace Synovex.Utilities
                 // The full circle is 98298 steps, so a stored hue of 16383 reads as 1/6 (yellow)
                 // and red reads as 0.
                 const double HueCircleResolution = PrecisionRange * SextantCount;
-                var hue = this.hueValue / HueCircleResolution;
-                return hue;
+                return this.hueValue / HueCircleResolution;
             }
         }
 
@@ -252,11 +251,10 @@ namespace Synovex.Utilities
                 // multiplications wrap around.
                 const int FnvOffsetBasis = (int)2166136261;
                 const int FnvPrimeMod32 = 16777619;
-                int pain = this.lightnessValue.GetHashCode();
                 int hash = (FnvOffsetBasis * FnvPrimeMod32) ^ (Alpha.GetHashCode());
                 hash = (hash * FnvPrimeMod32) ^ (this.hueValue.GetHashCode());
                 hash = (hash * FnvPrimeMod32) ^ (this.saturationValue.GetHashCode());
-                hash = (hash * FnvPrimeMod32) ^ (pain);
+                hash = (hash * FnvPrimeMod32) ^ (this.lightnessValue.GetHashCode());
                 return hash;
             }
         }
@@ -323,15 +321,15 @@ namespace Synovex.Utilities
                     {
                         // If red is the maximum and green the minimum, the hue lies in sextant 5
                         // (magenta to red); otherwise it lies in sextant 0, counting up to yellow.
-                        unclamped_hue = (green == minColour) ? ((PrecisionRange * 4) + PrecisionRange + blueDelta) : (PrecisionRange - greenDelta);
+                        unclamped_hue = (green == minColour) ? ((PrecisionRange * Sextant5) + blueDelta) : (PrecisionRange - greenDelta);
                     }
                     else if (green == maxColour)
                     {
-                        unclamped_hue = (blue == minColour) ? (PrecisionRange + redDelta) : ((PrecisionRange * 3) - blueDelta);
+                        unclamped_hue = (blue == minColour) ? (PrecisionRange + redDelta) : ((PrecisionRange * Sextant3) - blueDelta);
                     }
                     else
                     {
-                        unclamped_hue = (red == minColour) ? ((PrecisionRange * 3) + greenDelta) : ((PrecisionRange * 5) - redDelta);
+                        unclamped_hue = (red == minColour) ? ((PrecisionRange * Sextant3) + greenDelta) : ((PrecisionRange * Sextant5) - redDelta);
                     }
                 }
             }
@@ -346,9 +344,7 @@ namespace Synovex.Utilities
             const int ArgbChannelMax = 255;
             // Adding half of PrecisionRange before dividing rounds to the nearest byte value, so
             // 16383 maps back to 255 and 8223 maps back to 128.
-            var result = ((internalValue * ArgbChannelMax) + (PrecisionRange / Half)) / ColourHsl.PrecisionRange;
-
-            return result;
+            return ((internalValue * ArgbChannelMax) + (PrecisionRange / Half)) / ColourHsl.PrecisionRange;
         }
     }
 }

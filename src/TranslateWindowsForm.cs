@@ -298,8 +298,7 @@ namespace Synovex.Utilities
 				foundContextMenus.Add(childControl.ContextMenuStrip);
 			}
 
-			// ReSharper disable once RedundantCast
-			foundContextMenus.Remove((ContextMenuStrip)null);
+			foundContextMenus.Remove(null);
 			foreach (ContextMenuStrip childControl in foundContextMenus)
 			{
 				TranslateMenu(childControl.Items, translator, moduleName);

@@ -181,8 +181,8 @@ namespace Synovex.Utilities.UserInterface
 
 		private void AboutDialogue_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			// 27 is the Escape character; any other key is left to the control.
-			if (e.KeyChar != 27)
+			// Any key but Escape is left to the control.
+			if (e.KeyChar != (char)Keys.Escape)
 			{
 				return;
 			}

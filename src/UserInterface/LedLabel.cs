@@ -36,7 +36,7 @@ namespace Synovex.Utilities.UserInterface
 		{
 			ledColour = Color.Green;
 			ledEnabled = true;
-			ledPadding = 3;
+			ledPadding = DefaultLedPadding;
 			GenerateLedParameters();
 		}
 
